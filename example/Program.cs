@@ -53,7 +53,7 @@ public class GameScene
 
         var follow = cameraObject.AddComponent<Camera_script>();
         follow.Player = playerObject;
-        follow.offSet = new Vector3(0, 0, 0);
+        follow.offSet = new Vector3(0, 1, 0);
         barrier.gameObject.AddComponent<KillBarrier_script>().Player = player;
         background.gameObject.AddComponent<MeshScroll_script>().Player = playerObject;
 
