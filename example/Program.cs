@@ -146,13 +146,17 @@ public class GameScene
 
     bool Click(string method)
     {
-        var target = new MonoBehaviour[] { ui, button }.FirstOrDefault(b => OnClick(b, method) != null);
-        OnClick(target, method)?.Invoke(target, null);
-        return target != null;
+        foreach (var target in new MonoBehaviour[] { ui, button })
+        {
+            var onClick = target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly);
+            if (onClick != null)
+            {
+                onClick.Invoke(target, null);
+                return true;
+            }
+        }
+        return false;
     }
-
-    static MethodInfo OnClick(MonoBehaviour target, string method) =>
-        target?.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly);
 
     public string Show()
     {
