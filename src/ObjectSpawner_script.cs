@@ -25,8 +25,8 @@ public class ObjectSpawner_script : MonoBehaviour {
 		distanceTravelled = Player.gameObject.transform.position.y;
 
 		// Random.Range with ints excludes the upper bound, so this picks from index 0 to
-		// easyLevels - 2.
-		m_Index = Random.Range(0, easyLevels - 1);
+		// easyLevels - 1.
+		m_Index = Random.Range(0, easyLevels);
 	}
 
 
@@ -62,7 +62,7 @@ public class ObjectSpawner_script : MonoBehaviour {
 	{
 		if(distanceTravelled <= mediumRange)
         {
-			m_Index = Random.Range(0, easyLevels - 1);
+			m_Index = Random.Range(0, easyLevels);
 		}
 		else if(distanceTravelled <= hardRange && distanceTravelled > mediumRange)
         {

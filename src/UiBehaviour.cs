@@ -52,9 +52,7 @@ public class UiBehaviour : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        // Uses the key "highscore", which differs in case from the "Highscore" key the text and
-        // PlayerMovement use.
-        highscore = PlayerPrefs.GetInt("highscore", highscore);
+        highscore = PlayerPrefs.GetInt("Highscore", highscore);
         score = 0;
 
         UpdateText();
@@ -89,7 +87,7 @@ public class UiBehaviour : MonoBehaviour
         if (score > highscore)
         {
             highscore = score;
-            PlayerPrefs.SetInt("HighScore", highscore);
+            PlayerPrefs.SetInt("Highscore", highscore);
         }
 
         if (buttonAudio.isPlaying == false)

@@ -44,7 +44,7 @@ public class GameTests
         var scene = New(1234, 1);
         var held = scene.player.transform.position;
         scene.Run("wait 20");
-        Assert.Equal("1,234", scene.ui.highscoreText.text);
+        Assert.Equal(("1,234", 1234), (scene.ui.highscoreText.text, UiBehaviour.highscore));
         Assert.Equal((scene.ui.soundOff, 0f), (scene.ui.soundIcon.overrideSprite, scene.ui.bgm.volume));
         Assert.Equal(held, scene.player.transform.position);
         scene = New(0, 0);
@@ -134,11 +134,11 @@ public class GameTests
         Assert.Equal(2, Obstacles.Length);
         scene.Run("wait 5");
         Assert.Equal(3, Obstacles.Length);
-        Assert.All(Obstacles, o => Assert.Contains(o.name, new[] { "Obstacle 0", "Obstacle 1" }));
+        Assert.All(Obstacles, o => Assert.Contains(o.name, new[] { "Obstacle 0", "Obstacle 1", "Obstacle 2" }));
     }
 
     [Theory]
-    [InlineData(50, 2)]
+    [InlineData(50, 3)]
     [InlineData(100, 5)]
     [InlineData(101, 7)]
     public void SpawnerPicksWithinTheRangeOfItsDifficulty(float height, int choices)
