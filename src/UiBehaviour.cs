@@ -109,7 +109,7 @@ public class UiBehaviour : MonoBehaviour
         if(canPlay == true)
         {
             // Stops a pending position reset so it cannot move the player after the run starts.
-            CancelInvoke("ResetRotationAgain");
+            CancelInvoke("ResetPlayerPosition");
             menuOpen = false;
 
             player.GetComponent<Rigidbody>().useGravity = true;
@@ -141,7 +141,7 @@ public class UiBehaviour : MonoBehaviour
 
         UpdateText();
 
-        ResetRotationAgain();
+        ResetPlayerPosition();
 
         player.transform.rotation = Quaternion.Euler(-180,180,-180);
 
@@ -160,7 +160,7 @@ public class UiBehaviour : MonoBehaviour
        
        //fix player physics and pos
 
-       Invoke("ResetRotationAgain", 0.5f);
+       Invoke("ResetPlayerPosition", 0.5f);
 
        // Zeroing both spawner counters makes spawning restart from the bottom.
        spawner.GetComponent<ObjectSpawner_script>().distanceTravelled = 0;
@@ -178,7 +178,7 @@ public class UiBehaviour : MonoBehaviour
         }
     }
 
-    void ResetRotationAgain()
+    void ResetPlayerPosition()
     {
         // Runs immediately and again after 0.5 seconds, in case physics moved the player in
         // between.
