@@ -22,7 +22,7 @@ public class ObjectSpawner_script : MonoBehaviour {
 
 	void Start() 
 	{
-		distanceTravelled = Player.gameObject.transform.position.y;
+		distanceTravelled = Player.transform.position.y;
 
 		// Random.Range with ints excludes the upper bound, so this picks from index 0 to
 		// easyLevels - 1.
@@ -34,9 +34,9 @@ public class ObjectSpawner_script : MonoBehaviour {
 	void Update () 
 	{
 		// Keeps the highest point reached, so falling never lowers the spawn progress.
-		if(Player.gameObject.transform.position.y > distanceTravelled)
+		if(Player.transform.position.y > distanceTravelled)
 		{
-			distanceTravelled = Player.gameObject.transform.position.y;
+			distanceTravelled = Player.transform.position.y;
 		}
 
 		if (distanceTravelled > CurrentDistanceToSpawn)

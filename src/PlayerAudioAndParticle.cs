@@ -19,7 +19,7 @@ public class PlayerAudioAndParticle : MonoBehaviour
     void Start()
     {
         // Depends on the hierarchy: second child, then its first child, holds the particle system.
-        thrusterParticle = transform.GetChild(1).transform.GetChild(0).gameObject.GetComponent<ParticleSystem>();
+        thrusterParticle = transform.GetChild(1).GetChild(0).GetComponent<ParticleSystem>();
     }
 
     // Update is called once per frame

@@ -61,7 +61,7 @@ public class PlayerMovement : MonoBehaviour
 
 
         dead = false;
-        player = this.transform.gameObject;
+        player = gameObject;
         playerRigidbody = GetComponent<Rigidbody>();
         playerStop = new Vector3(0, 0, 0);
         prevYPos = player.transform.position.y;

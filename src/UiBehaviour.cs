@@ -145,16 +145,16 @@ public class UiBehaviour : MonoBehaviour
 
         player.transform.rotation = Quaternion.Euler(-180,180,-180);
 
-        player.GetComponent<PlayerMovement>().explosPart.SetActive(false);
+        player.explosPart.SetActive(false);
 
         // Camera returns to its start position since the follow script never moves it down.
         Camera.main.transform.position = new Vector3(0, 1, -10);
 
         // Resetting distance, height and dead flag lets PlayerMovement.Update resume on the next
         // run.
-        player.GetComponent<PlayerMovement>().totalDistance = 0;
-        player.GetComponent<PlayerMovement>().prevYPos = 0;
-        player.GetComponent<PlayerMovement>().dead = false;
+        player.totalDistance = 0;
+        player.prevYPos = 0;
+        player.dead = false;
 
         blackholePart.SetActive(false);
        
