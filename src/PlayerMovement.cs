@@ -175,8 +175,7 @@ public class PlayerMovement : MonoBehaviour
         // Ties count as new highs; the score is truncated to an int before storing.
         if (totalDistance >= PlayerPrefs.GetInt("Highscore"))
         {
-            int tempScore = (int)(totalDistance);
-            PlayerPrefs.SetInt("Highscore", tempScore);
+            PlayerPrefs.SetInt("Highscore", (int)totalDistance);
             highscoreText.text = "Highscore: " + totalDistance.ToString("n0");
         }
         
@@ -200,8 +199,7 @@ public class PlayerMovement : MonoBehaviour
         scoreText.text = "Score: " + totalDistance.ToString("n0"); 
         if (totalDistance >= PlayerPrefs.GetInt("Highscore"))
         {
-            int tempScore = (int)(totalDistance);
-            PlayerPrefs.SetInt("Highscore", tempScore);
+            PlayerPrefs.SetInt("Highscore", (int)totalDistance);
             highscoreText.text = "Highscore: " + totalDistance.ToString("n0");
         }
         
