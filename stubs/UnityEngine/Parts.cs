@@ -43,9 +43,8 @@ namespace UnityEngine
     {
         public Vector3 velocity, angularVelocity;
         public bool useGravity = true, isKinematic;
-        public float mass = 1;
 
-        public void AddForce(Vector3 force, ForceMode mode) => velocity += force * (1 / mass);
+        public void AddForce(Vector3 force, ForceMode mode) => velocity += force;
     }
 
     public class Collider : Component
